@@ -1,0 +1,7 @@
+/// <summary>
+/// Anything that can receive damage as a float amount.
+/// </summary>
+public interface IDamagable
+{
+    void TakeDamage(float pDamage);
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class ObjectRightToMouse : MonoBehaviour
+{
+    void Update()
+    {
+        RotateToMouse();
+
+        // rotation.z is the quaternion component sin(angle/2). Past ±0.7 the angle is beyond about
+        // ±89°, so the object points left and is flipped vertically to stay upright.
+        if (transform.rotation.z > 0.7f || transform.rotation.z < -0.7f)
+        {
+            transform.localScale = new Vector3(1, -1, 1);
+        }
+        else
+        {
+            transform.localScale = Vector3.one;
+        }
+    }
+
+    void RotateToMouse()
+    {
+        Vector3 mousePostion = Input.mousePosition;
+        mousePostion = Camera.main.ScreenToWorldPoint(mousePostion);
+
+        Vector2 dirFromPlayerToMouse = new Vector2(mousePostion.x - transform.position.x, mousePostion.y - transform.position.y);
+
+        transform.right = dirFromPlayerToMouse;
+    }
+}
