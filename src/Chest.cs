@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Loot chest opened by a punch. Each opening heals the player and gives the slot machine either
-/// one modifier or one batch of ammo.
+/// Loot chest opened by a punch. Each opening heals the player and gives the slot machine one
+/// modifier, one batch of ammo or one attack type.
 /// </summary>
 public class Chest : MonoBehaviour
 {
@@ -38,11 +38,10 @@ public class Chest : MonoBehaviour
         source.PlayOneShot(clip);
         e_healPlayer.Raise(healAmmount);
         
-        // Integer Random.Range excludes its max, so rand runs from 0 to total inclusive. With all
-        // three chances at 1, rand is 0 to 3: 0 gives a modifier, 1 gives ammo, and 2 or 3 reach
-        // the last branch.
+        // Integer Random.Range excludes its max, so rand runs from 0 to total - 1. With all three
+        // chances at 1, rand is 0 to 2: 0 gives a modifier, 1 gives ammo and 2 an attack type.
         int total = modChance + ammoChance + attackChance;
-        int rand = Random.Range(0, total + 1);
+        int rand = Random.Range(0, total);
 
         if (rand < modChance)
         {
@@ -107,10 +106,11 @@ public class Chest : MonoBehaviour
         }
         else
         {
-            int ammo = allCounts[Random.Range(0, allCounts.Count)];
-            machine.AddAmmo(ammo);
+            AttackType attack = attackTypes[Random.Range(0, attackTypes.Count)];
+            machine.AddAttack(attack);
 
-            InstantiateImage(ammoCountSprite[ammo - 1]);
+            // attacktypeSprite is ordered Projectile, Slash, Beam, Explosion, not in the enum's order.
+            InstantiateImage(attacktypeSprite[new[] { 0, 2, 1, 3 }[(int) attack]]);
         }
     }
 

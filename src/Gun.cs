@@ -110,6 +110,7 @@ public class Gun : MonoBehaviour
                     break;
 
                 case AttackType.Explosion:
+                    explosionFeedback.PlayFeedbacks();
                     projectile.GetComponent<BombBehavior>().InitializeBomb(damage, scale, instantiatePos);
                     break;
             }

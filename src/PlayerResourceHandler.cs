@@ -50,6 +50,7 @@ public class PlayerResourceHandler : MonoBehaviour, IDamagable
             dying = true;
             playerAudioSource.PlayOneShot(deathClip);
             playerAnimator.SetTrigger("Die");
+            e_playerDeath.Raise();
             
             // Stops movement input and any velocity left over from the last frame.
             gameObject.GetComponent<PlayerController>().enabled = false;
