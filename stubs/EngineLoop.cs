@@ -27,6 +27,7 @@ namespace UnityEngine
             frameCount = 0;
             Time.time = 0;
             Input.Reset();
+            Random.InitState(0);
             Physics2D.touching.Clear();
             SceneManagement.SceneManager.loadedScene = "Game";
         }

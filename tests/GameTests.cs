@@ -93,11 +93,11 @@ public class GameTests
     }
 
     [Theory]
-    [InlineData(AttackType.Projectile)]
-    [InlineData(AttackType.Slash)]
-    [InlineData(AttackType.Beam)]
-    [InlineData(AttackType.Explosion)]
-    public void EachAttackTypeHurtsTheEnemyAimedAt(AttackType pType)
+    [InlineData(AttackType.Projectile, "projectileFeedbacK")]
+    [InlineData(AttackType.Slash, "slashFeedback")]
+    [InlineData(AttackType.Beam, "laserFeedback")]
+    [InlineData(AttackType.Explosion, "explosionFeedback")]
+    public void EachAttackTypeHurtsTheEnemyAimedAt(AttackType pType, string pFeedback)
     {
         StandBesideEnemy();
         Reload(pType, 3);
@@ -105,6 +105,7 @@ public class GameTests
         Assert.True(Hurt(Level.enemies[0]));
         Assert.False(Hurt(Level.enemies[1]));
         Assert.Equal("2", AmmoText);
+        Assert.Equal(1, Get<MMF_Player>(PlayerGun, pFeedback).playCount);
     }
 
     [Fact]
