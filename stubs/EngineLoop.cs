@@ -67,7 +67,7 @@ namespace UnityEngine
             Physics2D.Step();
             Each(live, "Update");
 
-            foreach (var invoke in invokes.Where(i => i.due <= Time.time + 1e-4f).ToList())
+            foreach (var invoke in invokes.Where(i => Due(i.due)).ToList())
             {
                 invokes.Remove(invoke);
                 if (invoke.owner != null)
@@ -83,10 +83,7 @@ namespace UnityEngine
             foreach (GameObject gone in destroyed.ToList())
             {
                 gone.SetActive(false);
-                if (gone.transform.parent == null)
-                    roots.Remove(gone);
-                else
-                    gone.transform.parent.children.Remove(gone.transform);
+                gone.transform.Detach();
                 foreach (GameObject part in gone.SelfAndDescendants())
                 {
                     part.destroyed = true;
@@ -108,7 +105,7 @@ namespace UnityEngine
         /// </summary>
         internal static void Resume((MonoBehaviour owner, IEnumerator routine, float due) pRoutine)
         {
-            if (pRoutine.due > Time.time + 1e-4f)
+            if (!Due(pRoutine.due))
             {
                 routines.Add(pRoutine);
                 return;
@@ -119,6 +116,8 @@ namespace UnityEngine
                 routines.Add((pRoutine.owner, pRoutine.routine, Time.time + (pRoutine.routine.Current is WaitForSeconds wait ? wait.seconds : FrameTime / 2)));
         }
 
+        private static bool Due(float pTime) => pTime <= Time.time + 1e-4f;
+
         /// <summary>
         /// Like Unity, a script's exception is logged and the frame goes on.
         /// </summary>
@@ -128,9 +127,9 @@ namespace UnityEngine
             {
                 pCall();
             }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
-                Console.WriteLine($"Exception: {e.InnerException}");
+                Console.WriteLine($"Exception: {(e as TargetInvocationException)?.InnerException ?? e}");
             }
         }
     }

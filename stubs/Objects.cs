@@ -261,16 +261,21 @@ namespace UnityEngine
         /// </summary>
         public void SetParent(Transform pParent)
         {
-            if (parent == null)
-                EngineLoop.roots.Remove(gameObject);
-            else
-                parent.children.Remove(this);
+            Detach();
             parent = pParent;
             if (parent == null)
                 EngineLoop.roots.Add(gameObject);
             else
                 parent.children.Add(this);
             gameObject.Refresh();
+        }
+
+        internal void Detach()
+        {
+            if (parent == null)
+                EngineLoop.roots.Remove(gameObject);
+            else
+                parent.children.Remove(this);
         }
 
         private float worldAngle => angle + (parent == null ? 0 : parent.worldAngle);
