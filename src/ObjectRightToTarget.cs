@@ -30,8 +30,8 @@ public class ObjectRightToTarget : MonoBehaviour
 
     void RotateToTarget(Vector3 targetPos)
     {
-        Vector2 dirFromPlayerToMouse = new Vector2(targetPos.x - transform.position.x, targetPos.y - transform.position.y);
+        Vector2 dirToTarget = new Vector2(targetPos.x - transform.position.x, targetPos.y - transform.position.y);
         
-        transform.right = dirFromPlayerToMouse;
+        transform.right = dirToTarget;
     }
 }

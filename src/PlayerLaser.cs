@@ -48,8 +48,8 @@ public class PlayerLaser : MonoBehaviour
             spawnedObj.transform.localPosition = new Vector3(i, 0);
         }
 
-        GameObject spawnedObj2 = Instantiate(laserEnd, lParent.transform);
-        spawnedObj2.transform.localPosition = new Vector3((int) dist - 1, 0);
+        GameObject spawnedEnd = Instantiate(laserEnd, lParent.transform);
+        spawnedEnd.transform.localPosition = new Vector3((int) dist - 1, 0);
 
         // do damage
 
