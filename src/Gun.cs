@@ -90,13 +90,13 @@ public class Gun : MonoBehaviour
             Invoke(nameof(ShootCooldown), rateOfFire);
 
             GameObject projectile = Instantiate(currentObject, instantiatePos.position, Quaternion.identity);
-            projectile.transform.right = instantiatePos.transform.right;
+            projectile.transform.right = instantiatePos.right;
 
             switch (magazin.AttackType)
             {
                 case AttackType.Projectile:
                     projectileFeedbacK.PlayFeedbacks();
-                    projectile.GetComponent<BulletBehavior>().InitializeBullet(damage, scale, instantiatePos.transform.right);
+                    projectile.GetComponent<BulletBehavior>().InitializeBullet(damage, scale, instantiatePos.right);
                     break;
 
                 case AttackType.Slash:

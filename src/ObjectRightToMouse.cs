@@ -20,10 +20,9 @@ public class ObjectRightToMouse : MonoBehaviour
 
     void RotateToMouse()
     {
-        Vector3 mousePostion = Input.mousePosition;
-        mousePostion = Camera.main.ScreenToWorldPoint(mousePostion);
+        Vector3 mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-        Vector2 dirFromPlayerToMouse = new Vector2(mousePostion.x - transform.position.x, mousePostion.y - transform.position.y);
+        Vector2 dirFromPlayerToMouse = new Vector2(mousePosition.x - transform.position.x, mousePosition.y - transform.position.y);
 
         transform.right = dirFromPlayerToMouse;
     }
